@@ -83,7 +83,9 @@ public static class Program
         for (var i = 1; i <= frames; i++)
         {
             Player.Frame();
-            var point = from + (to - from) * ((float)i / frames);
+            // Eases out as a flick does, fast first, then slower.
+            var u = (float)i / frames;
+            var point = from + (to - from) * (u * (2 - u));
             ExecuteEvents.Execute<IDragHandler>(pad, new PointerEventData { position = point, delta = point - last }, (h, e) => h.OnDrag(e));
             last = point;
         }

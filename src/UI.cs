@@ -114,12 +114,12 @@ public class UI : MonoBehaviour
                         game.openItemList[i] = true;
                     }
                 }).AddTo(cd);
-            }).AddTo(cd);
+            });
             image.OnPointerUpAsObservable().Subscribe(_ =>
             {
                 // Releasing clears cd, which cancels a timer that has not fired yet.
                 cd.Clear();
-            }).AddTo(cd);
+            });
         }
     }
 

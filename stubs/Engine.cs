@@ -100,9 +100,14 @@ namespace UnityEngine
         internal void destroy()
         {
             if (destroyed) return;
-            foreach (var child in transform.children.ToArray()) child.gameObject.destroy();
-            foreach (var c in components.ToArray()) remove(c);
-            destroyed = true;
+            // OnDisable through the whole subtree first, then OnDestroy, as in Unity.
+            SetActive(false);
+            foreach (var g in Player.tree(this).ToArray())
+            {
+                foreach (var b in g.GetComponents<MonoBehaviour>()) if (b.awoken) b.call("OnDestroy");
+                foreach (var c in g.components) c.destroyed = true;
+                g.destroyed = true;
+            }
             if (transform.parent) transform.parent.children.Remove(transform);
             Player.roots.Remove(this);
         }
@@ -315,6 +320,8 @@ namespace UnityEngine
         // Awake (the first time) and OnEnable, or OnDisable, for each behaviour whose object changes state.
         internal static void activate(GameObject g, bool on)
         {
+            // A sound stops with its object.
+            if (!on) foreach (var a in g.GetComponents<AudioSource>()) a.Stop();
             foreach (var b in g.GetComponents<MonoBehaviour>())
             {
                 if (!b || g.activeInHierarchy != on) continue;
@@ -411,15 +418,19 @@ namespace UnityEngine
     /// </summary>
     public static class Resources
     {
+        // An asset loads once; later loads give the same object.
+        static readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>();
+
         public static T Load<T>(string path) where T : Object
         {
+            if (loaded.TryGetValue(path, out var asset)) return (T)asset;
             var dir = new DirectoryInfo(AppContext.BaseDirectory);
             while (dir != null && !Directory.Exists(Path.Combine(dir.FullName, "Resources"))) dir = dir.Parent;
             var file = Path.Combine(dir?.FullName ?? ".", "Resources", path + ".wav");
             if (typeof(T) != typeof(AudioClip) || !File.Exists(file)) return null;
             var wav = File.ReadAllBytes(file);
             // Data size over bytes a second, from the WAV header.
-            return (T)(Object)new AudioClip { name = Path.GetFileName(path), length = BitConverter.ToInt32(wav, 40) / (float)BitConverter.ToInt32(wav, 28) };
+            return (T)(loaded[path] = new AudioClip { name = Path.GetFileName(path), length = BitConverter.ToInt32(wav, 40) / (float)BitConverter.ToInt32(wav, 28) });
         }
     }
 }
