@@ -382,21 +382,21 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// Kept as key=value lines in a plain file beside the program.
+    /// Kept as key=value lines in a plain file beside the program, read once.
     /// </summary>
     public static class PlayerPrefs
     {
         static readonly string path = Path.Combine(AppContext.BaseDirectory, "PlayerPrefs.txt");
+        static Dictionary<string, string> prefs;
 
-        static Dictionary<string, string> read() => !File.Exists(path) ? new Dictionary<string, string>()
+        static Dictionary<string, string> read() => prefs ??= !File.Exists(path) ? new Dictionary<string, string>()
             : File.ReadAllLines(path).Select(l => l.Split('=', 2)).ToDictionary(p => p[0], p => p[1]);
 
         static string get(string key) => read().TryGetValue(key, out var v) ? v : null;
 
         static void set(string key, string value)
         {
-            var prefs = read();
-            prefs[key] = value;
+            read()[key] = value;
             File.WriteAllLines(path, prefs.Select(p => p.Key + "=" + p.Value));
         }
 
@@ -410,7 +410,11 @@ namespace UnityEngine
 
         public static void SetFloat(string key, float value) => set(key, value.ToString("R", CultureInfo.InvariantCulture));
 
-        public static void DeleteAll() => File.Delete(path);
+        public static void DeleteAll()
+        {
+            prefs = null;
+            File.Delete(path);
+        }
     }
 
     /// <summary>
