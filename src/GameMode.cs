@@ -236,7 +236,7 @@ public class GameMode : MonoBehaviour
 			if (game.ui.twoSpin(num))
 				foreach (GameObject g in spiner2List[num].ledList)
 					g.SetActive(b);
-		});
+		}).AddTo(disposable);
 
 		Preferences.soundEnabled.Subscribe(b => {
 			soundBtn.image.sprite = btnSpriteList[b ? 1 : 0];
@@ -363,7 +363,8 @@ public class GameMode : MonoBehaviour
 
 		// The hiss is audible only while sound and fire are both on.
 		Preferences.soundEnabled.CombineLatest(fire, (s, f) => s && f)
-			.Subscribe(hiss => fireHiss.mute = !hiss);
+			.Subscribe(hiss => fireHiss.mute = !hiss)
+			.AddTo(this);
 	}
 
 	

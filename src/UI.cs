@@ -63,8 +63,8 @@ public class UI : MonoBehaviour
             });
             btnList[i].OnPointerUpAsObservable().Subscribe(_ =>
             {
-                // Ends every active tween at once, not only the spins started on press.
-                DOTween.KillAll();
+                // Ends every active tween but the screen fades, not only the spins started on press.
+                DOTween.KillAll(false, "screen");
                 // All buttons are reset, not only the released one, so no icon is left mid-turn.
                 for (var j = 0; j < btnList.Count; j++)
                 {

@@ -61,7 +61,9 @@ namespace DG.Tweening
         internal static readonly List<Tween> tweens = new List<Tween>();
         static DOTweenComponent component;
 
-        public static void KillAll() => tweens.Clear();
+        /// <summary>Drops every tween but those with the given ids, without running their OnComplete.</summary>
+        public static void KillAll(bool complete, params object[] idsOrTargetsToExclude) =>
+            tweens.RemoveAll(t => Array.IndexOf(idsOrTargetsToExclude, t.id) < 0);
 
         /// <summary>Jumps the tweens with this id to their end and runs their OnComplete.</summary>
         public static void Complete(object id)

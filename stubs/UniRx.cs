@@ -142,6 +142,10 @@ namespace UniRx
             return disposable;
         }
 
+        /// <summary>Disposes the subscription when the component's object is destroyed.</summary>
+        public static T AddTo<T>(this T disposable, Component component) where T : IDisposable =>
+            disposable.AddTo(ObservableTriggerExtensions.trigger<ObservableDestroyTrigger>(component).disposables);
+
         public static IObservable<T> ToObservable<T>(this IEnumerable<T> source) => Rx.ToObservable(source);
         public static IObservable<T> Take<T>(this IObservable<T> source, int count) => Rx.Take(source, count);
         public static IObservable<T> Skip<T>(this IObservable<T> source, int count) => Rx.Skip(source, count);
@@ -181,6 +185,12 @@ namespace UniRx.Triggers
         internal readonly Subject<Unit> enable = new Subject<Unit>(), disable = new Subject<Unit>();
         void OnEnable() => enable.OnNext(Unit.Default);
         void OnDisable() => disable.OnNext(Unit.Default);
+    }
+
+    public class ObservableDestroyTrigger : MonoBehaviour
+    {
+        internal readonly CompositeDisposable disposables = new CompositeDisposable();
+        void OnDestroy() => disposables.Dispose();
     }
 
     public class ObservablePointerTrigger : MonoBehaviour, IPointerDownHandler, IPointerUpHandler

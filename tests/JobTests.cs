@@ -54,6 +54,9 @@ public class JobTests : Play
         Assert.True(mode.spinerList[1].gameObject.activeSelf);
         Assert.True(mode.spiner2List[1].gameObject.activeSelf);
         Assert.False(mode.spinerList[0].gameObject.activeSelf);
+
+        run("click back", "wait 1.1", "click play", "wait 0.2", "click item0", "wait 1.1");
+        Assert.False(ui.menuCanvasGroup.gameObject.activeSelf);
     }
 
     [Fact]
@@ -118,6 +121,10 @@ public class JobTests : Play
         Assert.Equal(0, mode.spinerList[0].snd.volume);
         Assert.Equal(1, find("click").GetComponent<AudioSource>().volume);
         Assert.Equal(0, PlayerPrefs.GetInt("light", 1) + PlayerPrefs.GetInt("sound", 1));
+
+        run("click back", "wait 1.1");
+        Preferences.lightEnabled.Value = true;
+        Assert.Equal("lightOff", mode.lightBtn.image.sprite.name);
     }
 
     [Fact]
