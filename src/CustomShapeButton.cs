@@ -22,12 +22,12 @@ public class CustomShapeButton : MonoBehaviour, ICanvasRaycastFilter
         _sprite = _image.sprite;
         var rectT = (RectTransform)transform;
         Vector2 local;
-        RectTransformUtility.ScreenPointToLocalPointInRectangle(transform as RectTransform, sp, eventCamera, out local);
+        RectTransformUtility.ScreenPointToLocalPointInRectangle(rectT, sp, eventCamera, out local);
         // Moves the origin to the rect's lower-left corner; with width 100 and pivot 0.5, local x
         // -50 becomes 0.
         var p = new Vector2(local.x + (rectT.pivot.x * rectT.rect.width), local.y + (rectT.pivot.y * rectT.rect.height));
         var rt = _sprite.textureRect;
-        var s = ((RectTransform)transform).rect;
+        var s = rectT.rect;
 
         int xx = 0, yy = 0;
         switch (_image.type)

@@ -29,7 +29,6 @@ public class LevelPageAndDot : MonoBehaviour
         sizeWidth = GetComponent<RectTransform>().rect.width;
         if (dotsTrans)
         {
-            dotImageList = new List<Image>();
             dotImageList = dotsTrans.GetComponentsInChildren<Image>().ToList();
         }
         showPage();
